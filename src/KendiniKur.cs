@@ -355,6 +355,9 @@ namespace ZenvaBex
         }
 
         // --- Yardımcı COM arayüzleri (Windows Kabuk bağlantısı) ---
+        [ComImport, Guid("00021401-0000-0000-C000-000000000046")]
+        private class ShellLink { }
+
         [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("000214F9-0000-0000-C000-000000000046")]
         private interface IShellLinkW
         {

@@ -346,6 +346,21 @@ namespace ZenvaBex
             }
         }
 
+        /// <summary>
+        /// Reçetelerde geçen bir kodun başlığı: "Ad  (kod)", ardından onu kullanan ilk reçetenin
+        /// yolu (ustYolu ile) ve kullanan başka reçete varsa sayısı.
+        /// </summary>
+        public string ReceteBaslikOzeti(Func<string, string> ustYolu, string kod)
+        {
+            Stok st;
+            string baslik = Stoklar.TryGetValue(kod, out st) ? st.Ad + "  (" + kod + ")" : kod;
+            List<string> ustler = _urunRecetesi.Concat(_uretim)
+                .Where(r => r.Value.Any(k => string.Equals(k.Kod, kod, StringComparison.OrdinalIgnoreCase)))
+                .Select(r => r.Key).Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(x => x, StringComparer.OrdinalIgnoreCase).ToList();
+            if (ustler.Count == 0) return baslik;
+            return baslik + " · " + ustYolu(ustler[0]) + (ustler.Count > 1 ? " +" + (ustler.Count - 1) : "");
+        }
+
         // ── Reçete sepeti ────────────────────────────────────────────────────
         public IEnumerable<string> UretimReceteliler { get { return _uretim.Keys; } }
 

@@ -76,7 +76,7 @@ namespace ZenvaBex
                     var boyutMB = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
                     using (var cmd = new SqlCommand(
                         @"SELECT t.name, i.name FROM sys.indexes i JOIN sys.tables t ON t.object_id = i.object_id
-                          WHERE  i.name LIKE 'MINEMEX\_RAPOR\_%' ESCAPE '\';
+                          WHERE  i.name LIKE 'ZALNEZA\_%' ESCAPE '\';
                           SELECT t.name, c.name FROM sys.columns c JOIN sys.tables t ON t.object_id = c.object_id
                           WHERE  t.schema_id = SCHEMA_ID('dbo') AND t.name IN (" + TabloListesi + @")
                             AND  TYPE_NAME(c.system_type_id) NOT IN ('text', 'ntext', 'image');

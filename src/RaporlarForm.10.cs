@@ -135,7 +135,7 @@ namespace ZenvaBex
             if (_receteVar)
             {
                 MaliyetHesabi hesap = await MaliyetHesabi.YukleAsync(conn);
-                Func<KeyValuePair<string, int>, bool> alisSuzgeci = k => hesap.UrunReceteliMi(k.Key);
+                Func<KeyValuePair<string, int>, bool> alisSuzgeci = k => !hesap.AlisiVar(k.Key);
                 Func<string, string> ustYolu = ust => AgacYolu(hesap, AgacYoluAsinCiro(hesap), ust);
                 Func<string, string> kodEtiketi = kod => hesap.ReceteBaslikOzeti(ustYolu, kod);
                 // With no recipe products at all, the check is marked as not run. Otherwise every

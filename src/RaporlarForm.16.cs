@@ -114,7 +114,7 @@ namespace ZenvaBex
                     if (e.Value is double stokBakiye && stokBakiye < 0) e.CellStyle.ForeColor = RenkKirmizi;
                 }
             }
-            else if (_rapor == Rapor.Satis && (kolon == "İptal" || kolon == "İptal Tutarı"))
+            else if (_rapor == Rapor.Ciro && (kolon == "İptal" || kolon == "İptal Tutarı"))
             {
                 if (e.Value != null && e.Value != DBNull.Value && Convert.ToDecimal(e.Value) != 0m) e.CellStyle.ForeColor = RenkKirmizi;
             }

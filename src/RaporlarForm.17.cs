@@ -68,6 +68,14 @@ namespace ZenvaBex
             return ad;
         }
 
+        /// <summary>Tablo kolonunun Excel karşılığı: başlık, biçim ve toplam işareti kolonun ek özelliklerinden.</summary>
+        private static ExcelYazici.Kolon ExcelKolonu(DataColumn c) => new ExcelYazici.Kolon
+        {
+            Baslik = c.ColumnName,
+            Bicim = (ExcelYazici.HucreBicimi)KolonBicimi(c),
+            Toplam = c.ExtendedProperties["toplam"] is bool toplam && toplam
+        };
+
         private void btnExcel_Click(object sender, EventArgs e)
         {
             if (_sonuc == null)
@@ -152,7 +160,7 @@ namespace ZenvaBex
             if (_rapor == Rapor.Panel)
                 icerik.Grafik = new Func<Size, float, Bitmap>(ozetPaneli.BaskiResmi);
             else
-                icerik.Tablo = RaporBaskisi.IzgaradanOku(dgvRapor, dgvRapor_CellFormatting, BaskidaGorunur);
+                icerik.Tablo = RaporBaskisi.IzgaradanOku(dgvRapor, dgvRapor_CellFormatting, ToplamKolonuMu);
 
             using (var onizleme = new BaskiOnizlemeForm(icerik))
             {

@@ -38,7 +38,7 @@ namespace ZenvaBex
         /// A negative hour marks rows with no hour. Otherwise the hour is padded to two digits, so
         /// 7 gives "07:00".
         /// </summary>
-        internal static string SaatEtiketi(int h) => h < 0 ? "(saat yok)" : h.ToString("00") + ":00";
+        internal static string Saat(int h) => h < 0 ? "(saat yok)" : h.ToString("00") + ":00";
 
         private static System.Data.SqlClient.SqlParameter[] MusteriParametreleri(MusteriOgesi musteri, DateTime bas, DateTime son) => new System.Data.SqlClient.SqlParameter[]
             {
@@ -60,11 +60,40 @@ namespace ZenvaBex
         private static void BulguEkle(KontrolTanimi k, string kayit, string ayrinti, List<Bulgu> bulgular, decimal? tutar = null) =>
             bulgular.Add(new Bulgu { Kontrol = k.Ad, Onem = k.Onem, Kayit = kayit, Ayrinti = ayrinti, Tutar = tutar });
         /// <summary>Bir masraf kaleminin "Masraf faturası" kaydı olup olmadığı.</summary>
-        internal static bool MasrafFaturasiMi(DataRow r) => Convert.ToString(r["Kaynak"]) == "Masraf faturası";
+        internal static bool FaturaMi(DataRow r) => Convert.ToString(r["Kaynak"]) == "Masraf faturası";
         /// <summary>Periyot analizlerinin ay sınırları takvimin ayıdır.</summary>
         internal static DateTime AyBasi(DateTime d) => new DateTime(d.Year, d.Month, 1);
         /// <summary>Oran = a / b; payda sıfırsa null döner.</summary>
-        internal static double? OranHesapla(decimal a, decimal b) => b == 0m ? (double?)null : (double)(a / b);
+        internal static double? Oran(decimal a, decimal b) => b == 0m ? (double?)null : (double)(a / b);
+        /// <summary>Yarı mamullerin ürün ağacındaki yolu ("Ürün › Yarı mamul"); aynı hesap için bir kez kurulur.</summary>
+        private Tuple<MaliyetHesabi, Dictionary<string, string>> _agacYollari;
+        private Dictionary<string, string> AgacYoluAsinCiro(MaliyetHesabi hesap)
+        {
+            if (_agacYollari != null && ReferenceEquals(_agacYollari.Item1, hesap)) return _agacYollari.Item2;
+            var yollar = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string urun in hesap.ReceteliUrunler.OrderBy(k => k, StringComparer.OrdinalIgnoreCase))
+            {
+                var yol = new List<string> { KodAdi(hesap, urun) };
+                foreach (MaliyetHesabi.AgacSatiri s in hesap.UrunAgaci(urun, DateTime.Today))
+                {
+                    // Seviye 1 ürünün kendi satırlarıdır; yol o satırın üstlerine kısaltılıp satır eklenir.
+                    yol.RemoveRange(s.Seviye, yol.Count - s.Seviye);
+                    yol.Add(s.Ad);
+                    if (hesap.UretimReceteliMi(s.Kod) && !yollar.ContainsKey(s.Kod)) yollar[s.Kod] = string.Join(" › ", yol);
+                }
+            }
+            _agacYollari = Tuple.Create(hesap, yollar);
+            return yollar;
+        }
+        /// <summary>Reçete sahibinin okunur yolu: ürünse adı, yarı mamulse onu kullanan üründen yolu; ardından kodu.</summary>
+        private static string AgacYolu(MaliyetHesabi hesap, Dictionary<string, string> yollar, string ust)
+        {
+            string yol;
+            if (!yollar.TryGetValue(ust, out yol)) yol = KodAdi(hesap, ust);
+            return yol + "  (" + ust + ")";
+        }
+        private static string KodAdi(MaliyetHesabi hesap, string kod) =>
+            hesap.Urunler.TryGetValue(kod, out MaliyetHesabi.Urun u) ? u.Ad : hesap.Stoklar.TryGetValue(kod, out MaliyetHesabi.Stok s) ? s.Ad : kod;
         /// <summary>Sütunun toplamı alınan bir sütun olup olmadığı.</summary>
         private bool ToplamKolonuMu(DataGridViewColumn k) =>
             _sonuc.Tablo.Columns.Contains(k.DataPropertyName)

@@ -94,7 +94,7 @@ namespace ZenvaBex
                 // Değer empty and count neither as valued nor as unpriced.
                 if (!(r["Kalan"] is double kal) || kal <= 0) continue;
                 var f = m.StokFiyati(Convert.ToString(r["Kod"]), son);
-                if (f.Kaynak == MaliyetHesabi.FiyatKaynagi.Yok || f.Deger <= 0) { fiyatsiz++; continue; }
+                if (f.Kaynak == MaliyetHesabi.Kaynak.Yok || f.Deger <= 0) { fiyatsiz++; continue; }
                 // Rounding each row before summing keeps the card total equal to the sum of the
                 // shown values.
                 decimal dday = Math.Round((decimal)kal * f.Deger, 2);

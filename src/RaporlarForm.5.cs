@@ -85,8 +85,8 @@ namespace ZenvaBex
         {
             var t = await OkuAsync(conn, UrunSorgusu(), Tarih("@bas", bas), Tarih("@son", son));
 
-            var sira = KolonEkle(t, "Sıra", typeof(int), 0, Bicim.Tamsayi, kopyalansin: false);
-            var ortFiyat = KolonEkle(t, "Ort. Fiyat", typeof(decimal), t.Columns["Tutar"].Ordinal, Bicim.Para, kopyalansin: false);
+            var sira = KolonEkle(t, "Sıra", typeof(int), 0, Bicim.Tamsayi, toplam: false);
+            var ortFiyat = KolonEkle(t, "Ort. Fiyat", typeof(decimal), t.Columns["Tutar"].Ordinal, Bicim.Para, toplam: false);
             var pay = KolonEkle(t, "Pay", typeof(double), t.Columns["Adisyon"].Ordinal + 1, Bicim.Yuzde);
             var toplam = t.Rows.Cast<DataRow>().Sum(s => Ondalik(s["Tutar"]));
             var i = 0;
@@ -180,8 +180,8 @@ namespace ZenvaBex
             var adisyonPayi = KolonEkle(t, "Adisyon %", typeof(double), t.Columns["Adisyon"].Ordinal + 1, Bicim.Yuzde);
             var ciroPayi = KolonEkle(t, "Ciro %", typeof(double), t.Columns["Ciro"].Ordinal + 1, Bicim.Yuzde);
             // This column is placed after "Ciro %", so it must be added after that column exists.
-            var sepet = KolonEkle(t, "Ort. Sepet", typeof(decimal), t.Columns["Ciro %"].Ordinal + 1, Bicim.Para, kopyalansin: false);
-            var gunluk = KolonEkle(t, "Günlük Ort.", typeof(decimal), t.Columns.Count, Bicim.Para, kopyalansin: false);
+            var sepet = KolonEkle(t, "Ort. Sepet", typeof(decimal), t.Columns["Ciro %"].Ordinal + 1, Bicim.Para, toplam: false);
+            var gunluk = KolonEkle(t, "Günlük Ort.", typeof(decimal), t.Columns.Count, Bicim.Para, toplam: false);
             var ciro = t.Rows.Cast<DataRow>().Sum(s => Ondalik(s["Ciro"]));
             var adisyon = t.Rows.Cast<DataRow>().Sum(s => Convert.ToInt32(s["Adisyon"]));
             foreach (DataRow s in t.Rows)

@@ -257,7 +257,7 @@ namespace ZenvaBex
                 cmd.CommandTimeout = 600;
                 // A SqlParameter can sit in only one command's collection, so each query takes its
                 // own call.
-                cmd.Parameters.AddRange(hesap(musteri, bas, son));
+                cmd.Parameters.AddRange(MusteriParametreleri(musteri, bas, son));
                 devir = Math.Round(Sayi(await cmd.ExecuteScalarAsync()), 2);
             }
             var ham = await OkuAsync(conn,
@@ -266,7 +266,7 @@ namespace ZenvaBex
                 "FROM " + kaynak +
                 " WHERE DELETED IS NULL AND " + kosul +
                 "  AND KAP_TAR >= @bas AND KAP_TAR < DATEADD(dd, 1, @son) ORDER BY KAP_TAR, ADTR, ID",
-                hesap(musteri, bas, son));
+                MusteriParametreleri(musteri, bas, son));
             var t = new DataTable();
             t.Columns.Add("Tarih", typeof(DateTime)); t.Columns.Add("İşlem", typeof(string));
             t.Columns.Add("Fiş No", typeof(string)); t.Columns.Add("Açıklama", typeof(string));

@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Her şeyi derler, testlerin istediği yedekleri (stubs/) başlatır, testleri Xvfb altında mono ile
+# koşturur ve "N passed, N failed" satırını yazar.
+set -uo pipefail
+cd "$(dirname "$0")/.."
+dotnet build ZenvaBex.slnx -nologo -v q || exit 1
+
+konsol="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+cikti=$(mktemp)
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x900x24" \
+  mono "$konsol" tests/ZenvaBex.Tests/bin/Debug/net48/ZenvaBex.Tests.dll -noshadow -parallel none 2>&1 | tee "$cikti"
+sonuc=${PIPESTATUS[0]}
+
+ozet=$(grep -E "Total: [0-9]+" "$cikti" | tail -1)
+toplam=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$ozet")
+hata=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$ozet")
+basarisiz=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$ozet")
+atlanan=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$ozet")
+rm -f "$cikti"
+if [ -z "$ozet" ]; then echo "0 passed, 1 failed"; exit 1; fi
+echo "$((toplam - basarisiz - atlanan - hata)) passed, $((basarisiz + hata)) failed, $atlanan skipped"
+exit "$sonuc"
