@@ -5,6 +5,13 @@ set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build ZenvaBex.slnx -nologo -v q || exit 1
 
+# SQL Server yerine geçen sunucu (stubs/SqlSunucu) testler boyunca 127.0.0.1:14330'da çalışır.
+export ZB_SQL_PORT="${ZB_SQL_PORT:-14330}"
+dotnet stubs/SqlSunucu/bin/Debug/net10.0/SqlSunucu.dll --port "$ZB_SQL_PORT" > sqlsunucu.log 2>&1 &
+sunucu=$!
+trap 'kill $sunucu 2>/dev/null' EXIT
+for _ in $(seq 1 50); do grep -q "üzerinde" sqlsunucu.log 2>/dev/null && break; sleep 0.2; done
+
 konsol="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 cikti=$(mktemp)
 MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x900x24" \
