@@ -87,7 +87,7 @@ namespace ZenvaBex
             // the VAT setting.
             var masrafSatirlari = masraf.Kayitlar.Rows.Cast<DataRow>()
                 .GroupBy(r => Convert.ToString(r["Kod"]).Trim(), StringComparer.OrdinalIgnoreCase)
-                .Select(k => new { Kod = k.Key, Ad = Convert.ToString(k.First()["Ad"]).Trim(), Tutar = k.Sum(r => Ondalik(r[g])), Haric = haric.Contains(k.Key) })
+                .Select(k => new { Kod = k.Key, Ad = MasrafAdi(k.Key, Convert.ToString(k.First()["Aciklama"]).Trim()), Tutar = k.Sum(r => Ondalik(r[g])), Haric = haric.Contains(k.Key) })
                 .Where(x => x.Tutar != 0).OrderByDescending(x => x.Tutar).ToList();
             decimal masrafTutari = masrafSatirlari.Where(x => !x.Haric).Sum(x => x.Tutar);
             // Excluded codes are listed separately and never subtracted from net profit.

@@ -237,7 +237,8 @@ internal sealed class TdsBaglantisi
                 case KolonTuru.Ondalik: y.Bayt(0x6A).Bayt(17).Bayt(38).Bayt(olcek[i]); break;
                 default: y.Bayt(0xE7); y.U16(8000); y.Baytlar(Harmanlama); break;
             }
-            y.BMetin(s.Kolonlar[i].Ad);
+            // Adsız ifade kolonları (DuckDB ifadenin metnini verir) SQL Server'daki gibi adsız gider.
+            y.BMetin(s.Kolonlar[i].Ad.Length > 128 ? "" : s.Kolonlar[i].Ad);
         }
         foreach (var r in s.Satirlar)
         {
