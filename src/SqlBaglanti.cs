@@ -92,7 +92,8 @@ namespace ZenvaBex
             {
                 case 18456: return "kullanıcı adı ya da şifre hatalı";
                 case 4060: return "veritabanına erişim yok";
-                case -1: case 2: case 26: case 53: case 64: case 40: case 10060: case 10061: case 1225: return "sunucuya ulaşılamadı (adres, örnek adı, port ya da güvenlik duvarı)";
+                // 0: Mono'nun yönetilen SNI'si kurulamayan bağlantıyı (SNI hatası 40) bu numarayla bildirir.
+                case 0: case -1: case 2: case 26: case 53: case 64: case 40: case 10060: case 10061: case 1225: return "sunucuya ulaşılamadı (adres, örnek adı, port ya da güvenlik duvarı)";
                 case -2: case 258: return "sunucu cevap vermedi (adres, port ya da güvenlik duvarı)";
                 case 11001: return "adres bulunamadı (yazımı kontrol edin)";
             }

@@ -45,6 +45,38 @@ namespace ZenvaBex.Tests
             throw new MissingMemberException(o.GetType().Name, ad);
         }
 
+        /// <summary>Bu test için boş bir kullanıcı klasörü (bağlantı deposu, ayarlar) kurar.</summary>
+        internal static string YeniKullaniciKlasoru()
+        {
+            string klasor = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zb-" + Guid.NewGuid().ToString("N"))).FullName;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", klasor);
+            return klasor;
+        }
+
+        /// <summary>Modal bir pencere (ShowDialog, MessageBox) açılınca onun içinde yapılacak işi kurar.</summary>
+        internal static void AcilincaYap(Func<Form, bool> hangisi, Action<Form> yap)
+        {
+            var zamanlayici = new System.Windows.Forms.Timer { Interval = 50 };
+            zamanlayici.Tick += (s, e) =>
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && hangisi(x));
+                if (f == null) return;
+                zamanlayici.Stop();
+                zamanlayici.Dispose();
+                yap(f);
+            };
+            zamanlayici.Start();
+        }
+
+        /// <summary>Açılan ileti kutusunun metnini kaydedip kapatır.</summary>
+        internal static void IletiKutusunuKapat(Action<string> metin, DialogResult sonuc = DialogResult.OK) =>
+            AcilincaYap(f => f.GetType().Name == "MessageBoxForm", f =>
+            {
+                metin(Alan<string>(f, "msgbox_text"));
+                f.DialogResult = sonuc;
+                f.Close();
+            });
+
         internal static object Cagir(object o, string ad, params object[] argumanlar) =>
             o.GetType().GetMethod(ad, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, argumanlar);
     }
