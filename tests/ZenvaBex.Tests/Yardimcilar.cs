@@ -77,6 +77,18 @@ namespace ZenvaBex.Tests
                 f.Close();
             });
 
+        /// <summary>Pencerede yazısı verilen düğme (iç içe denetimler dahil).</summary>
+        internal static Button Dugme(Control kap, string yazi)
+        {
+            foreach (Control c in kap.Controls)
+            {
+                if (c is Button b && b.Text == yazi) return b;
+                Button ic = Dugme(c, yazi);
+                if (ic != null) return ic;
+            }
+            return null;
+        }
+
         internal static object Cagir(object o, string ad, params object[] argumanlar) =>
             o.GetType().GetMethod(ad, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, argumanlar);
     }
