@@ -90,6 +90,15 @@ namespace ZenvaBex.Tests
                 Arayuz.Bekle(() => sirketler.SelectedItem != null);
                 Assert.Equal("Şube", ((BaglantiProfili)A<ListBox>(form, "lstProfil").SelectedItem).Ad);
                 Assert.Equal("B02", ((SqlBaglanti.Sirket)sirketler.SelectedItem).Kod);
+                // Raporları Aç seçili şirketin en yeni yıl veritabanını açar.
+                sirketler.SelectedIndex = 0;
+                A<Button>(form, "btnAc").PerformClick();
+                RaporlarForm raporlar = Application.OpenForms.OfType<RaporlarForm>().Single();
+                Arayuz.Bekle(() => A<string>(raporlar, "_dbAdi") != null);
+                Assert.Equal("MIKOM_RSP_A01_RESTORAN_2026", A<string>(raporlar, "_dbAdi"));
+                Assert.False(form.Visible);
+                raporlar.Close();
+                Assert.True(form.Visible);
                 form.Close();
             }
             // Bağlanılan adres türü profile yazılır.

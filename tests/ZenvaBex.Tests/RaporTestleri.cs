@@ -343,6 +343,24 @@ namespace ZenvaBex.Tests
             }
             Properties.Settings.Default.Reload();
             Assert.Equal("A01\tK01", Properties.Settings.Default.MasrafHaric.Cast<string>().Single());
+
+            // Liste boşaltılınca şirketin kaydı hiç yazılmaz.
+            using (var e = new RaporEkrani())
+            {
+                e.Sec("btnRaporMasraf");
+                e.Getir(Bas, Son);
+                Assert.Equal("840.00 ₺", e.Kart("MASRAF (NET KÂRA GİREN)"));
+                Arayuz.AcilincaYap(f => f.Text == "Net kâra katılmayan masraflar", f =>
+                {
+                    var liste = f.Controls.OfType<CheckedListBox>().Single();
+                    for (int i = 0; i < liste.Items.Count; i++) liste.SetItemChecked(i, false);
+                    f.DialogResult = DialogResult.OK;
+                });
+                e.Alan<Button>("btnMasrafHaric").PerformClick();
+                Assert.Equal("1,840.00 ₺", e.Kart("TOPLAM MASRAF"));
+            }
+            Properties.Settings.Default.Reload();
+            Assert.Empty(Properties.Settings.Default.MasrafHaric.Cast<string>());
         }
 
         [Fact]
