@@ -277,7 +277,6 @@ internal static class Cevirmen
             {
                 if (t[i + 1].Is("(")) { int s = Eslesen(t, i + 1); limit = Yaz(Cevir(t.GetRange(i + 2, s - i - 2), b)); i = s; }
                 else { limit = t[i + 1].Deger; i++; }
-                if (i + 1 < t.Count && t[i + 1].Kelime("PERCENT")) throw new TSqlHatasi(102, "TOP PERCENT is not supported.");
                 continue;
             }
             if ((k.Kelime("OUTER") || k.Kelime("CROSS")) && i + 1 < t.Count && t[i + 1].Kelime("APPLY"))
@@ -384,17 +383,17 @@ internal static class Cevirmen
         string Sabit(int n) => a[n].Count == 1 && a[n][0].Tur == TokTuru.Metin ? a[n][0].Deger : a[n].Count == 1 && a[n][0].Tur == TokTuru.Param ? b.Parametre(a[n][0].Deger)?.Trim('\'') : null;
         switch (f)
         {
-            case "CAST": case "TRY_CAST":
+            case "CAST":
             {
                 int asi = ham.FindLastIndex(x => x.Kelime("AS"));
                 string tip = Tip(ham.GetRange(asi + 1, ham.Count - asi - 1));
                 return Tok.Hazir(f + "(" + Yaz(Cevir(ham.GetRange(0, asi), b)) + " AS " + tip + ")", MetinTipi(tip));
             }
-            case "CONVERT": case "TRY_CONVERT":
+            case "CONVERT":
             {
                 a = Argumanlar(ham);
                 string tip = Tip(a[0]);
-                return Tok.Hazir((f == "CONVERT" ? "CAST(" : "TRY_CAST(") + Arg(1) + " AS " + tip + ")", MetinTipi(tip));
+                return Tok.Hazir("CAST(" + Arg(1) + " AS " + tip + ")", MetinTipi(tip));
             }
         }
         a = Argumanlar(ham);
@@ -403,9 +402,7 @@ internal static class Cevirmen
             case "ISNULL": return Tok.Hazir("coalesce(" + Arg(0) + ", " + Arg(1) + ")", MetinArg());
             case "COALESCE": case "NULLIF": case "MAX": case "MIN":
                 return Tok.Hazir(ad + "(" + string.Join(", ", a.Select((_, n) => Arg(n))) + ")", MetinArg());
-            case "LEN": return Tok.Hazir("length(rtrim(CAST(" + Arg(0) + " AS VARCHAR)))");
             case "DATALENGTH": return Tok.Hazir("(2 * strlen(CAST(" + Arg(0) + " AS VARCHAR)))");
-            case "GETDATE": case "SYSDATETIME": case "CURRENT_TIMESTAMP": return Tok.Hazir("CAST(now() AS TIMESTAMP)");
             case "DATEADD":
             {
                 string u = Birim(a[0]);
@@ -417,12 +414,7 @@ internal static class Cevirmen
                 string u = Birim(a[0]);
                 return Tok.Hazir(u == "dow" ? "(dayofweek(" + Arg(1) + ") + 1)" : "date_part('" + u + "', " + Arg(1) + ")");
             }
-            case "EOMONTH": return Tok.Hazir("last_day(" + Arg(0) + ")");
-            case "CHARINDEX": return Tok.Hazir("instr(" + Arg(1) + ", " + Arg(0) + ")");
-            case "IIF": return Tok.Hazir("(CASE WHEN " + Arg(0) + " THEN " + Arg(1) + " ELSE " + Arg(2) + " END)");
-            case "CEILING": return Tok.Hazir("ceil(" + Arg(0) + ")");
-            case "REPLICATE": return Tok.Hazir("repeat(" + Arg(0) + ", " + Arg(1) + ")", true);
-            case "LTRIM": case "RTRIM": case "UPPER": case "LOWER": case "LEFT": case "RIGHT": case "SUBSTRING": case "REPLACE": case "CONCAT":
+            case "LTRIM": case "RTRIM": case "LEFT":
                 return Tok.Hazir(f.ToLowerInvariant() + "(" + string.Join(", ", a.Select((_, n) => Arg(n))) + ")", true);
             case "OBJECT_ID":
             {

@@ -26,33 +26,28 @@ internal static class Katalog
             switch (a)
             {
                 case "DATABASES":
-                    return "SELECT database_name AS name, database_oid AS database_id, 'ONLINE' AS state_desc, 0 AS state FROM duckdb_databases() "
+                    return "SELECT database_name AS name, 'ONLINE' AS state_desc FROM duckdb_databases() "
                         + "WHERE NOT internal AND database_name NOT IN ('memory', 'system', 'temp')";
-                case "TABLES": case "OBJECTS": case "ALL_OBJECTS":
-                    return "SELECT table_oid AS object_id, table_name AS name, 1 AS schema_id, 'U' AS type FROM duckdb_tables() WHERE database_name = " + Db(db);
+                case "TABLES":
+                    return "SELECT table_oid AS object_id, table_name AS name, 1 AS schema_id FROM duckdb_tables() WHERE database_name = " + Db(db);
                 case "COLUMNS":
-                    return "SELECT table_oid AS object_id, column_name AS name, column_index AS column_id, " + TipKimligi + " AS system_type_id, "
-                        + "CASE WHEN is_nullable THEN 1 ELSE 0 END AS is_nullable FROM duckdb_columns() WHERE database_name = " + Db(db);
+                    return "SELECT table_oid AS object_id, column_name AS name, " + TipKimligi + " AS system_type_id FROM duckdb_columns() WHERE database_name = " + Db(db);
                 case "INDEXES":
-                    return "SELECT t.table_oid AS object_id, i.ad AS name, 2 AS index_id, 2 AS type FROM " + IndeksTablosu + " i "
+                    return "SELECT t.table_oid AS object_id, i.ad AS name FROM " + IndeksTablosu + " i "
                         + "JOIN duckdb_tables() t ON t.database_name = i.db AND lower(t.table_name) = lower(i.tablo) WHERE i.db = " + Db(db);
                 case "PARTITIONS":
-                    return "SELECT table_oid AS object_id, table_oid AS partition_id, 1 AS index_id, estimated_size AS rows FROM duckdb_tables() WHERE database_name = " + Db(db);
+                    return "SELECT table_oid AS object_id, table_oid AS partition_id, 1 AS index_id FROM duckdb_tables() WHERE database_name = " + Db(db);
                 case "ALLOCATION_UNITS":
-                    return "SELECT table_oid AS container_id, CAST(estimated_size / 50 + 1 AS BIGINT) AS total_pages, CAST(estimated_size / 50 + 1 AS BIGINT) AS used_pages "
+                    return "SELECT table_oid AS container_id, CAST(estimated_size / 50 + 1 AS BIGINT) AS total_pages "
                         + "FROM duckdb_tables() WHERE database_name = " + Db(db);
-                case "SCHEMAS":
-                    return "SELECT 1 AS schema_id, 'dbo' AS name";
             }
         if (s == "INFORMATION_SCHEMA")
             switch (a)
             {
                 case "TABLES":
-                    return "SELECT " + Db(db) + " AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, table_name AS TABLE_NAME, 'BASE TABLE' AS TABLE_TYPE "
-                        + "FROM duckdb_tables() WHERE database_name = " + Db(db);
+                    return "SELECT table_name AS TABLE_NAME FROM duckdb_tables() WHERE database_name = " + Db(db);
                 case "COLUMNS":
-                    return "SELECT " + Db(db) + " AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, table_name AS TABLE_NAME, column_name AS COLUMN_NAME, "
-                        + "column_index AS ORDINAL_POSITION, lower(data_type) AS DATA_TYPE FROM duckdb_columns() WHERE database_name = " + Db(db);
+                    return "SELECT table_name AS TABLE_NAME, column_name AS COLUMN_NAME FROM duckdb_columns() WHERE database_name = " + Db(db);
             }
         return null;
     }
