@@ -230,8 +230,11 @@ namespace ZenvaBex
                     if (sayfa.Toplam && t.Toplamlar != null)
                     {
                         var metin = (string[])t.Toplamlar.Clone();
-                        if (metin.Length > 0 && metin[0] == null) metin[0] = "Toplam";
                         g.DrawLine(Pens.Gray, Kenar, y, Kenar + alanEn, y);
+                        // "Toplam" yazısı baştaki toplamsız kolonların hepsine yayılır, dar ilk kolonda kırpılmaz.
+                        int bos = metin.TakeWhile(m => m == null).Count();
+                        if (bos > 0)
+                            g.DrawString("Toplam", kalin, yaziFirca, new RectangleF(Kenar + 3f, y, b.Genislikler.Take(bos).Sum() - 6f, SatirYuksekligi), sol);
                         SatirCiz(g, b, metin, y, SatirYuksekligi, kalin, yaziFirca, t.Saga, sag, sol, null);
                     }
                 }
