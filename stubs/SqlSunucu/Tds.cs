@@ -410,17 +410,6 @@ internal sealed class Okuyucu
                 var b = Al(3);
                 return "TIMESTAMP '" + new DateTime(1, 1, 1).AddDays(b[0] | b[1] << 8 | b[2] << 16).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "'";
             }
-            case 0x2A:
-            {
-                int olcek = Bayt(); int n = Bayt();
-                if (n == 0) return "CAST(NULL AS TIMESTAMP)";
-                var b = Al(n);
-                int zb = n - 3;
-                ulong zaman = 0; for (int k = zb - 1; k >= 0; k--) zaman = zaman << 8 | b[k];
-                int gun = b[zb] | b[zb + 1] << 8 | b[zb + 2] << 16;
-                var t = new DateTime(1, 1, 1).AddDays(gun).AddTicks((long)(zaman * Math.Pow(10, 7 - olcek)));
-                return "TIMESTAMP '" + t.ToString("yyyy-MM-dd HH:mm:ss.fffffff", CultureInfo.InvariantCulture) + "'";
-            }
             case 0x6A: case 0x6C:
             {
                 Bayt(); int hassasiyet = Bayt(), olcek = Bayt(); int n = Bayt();
@@ -453,9 +442,6 @@ internal sealed class Okuyucu
                 }
                 return Metin(unicode ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b));
             }
-            case 0x24: { Bayt(); int n = Bayt(); return n == 0 ? "CAST(NULL AS UUID)" : "'" + new Guid(Al(n)) + "'"; }
-            case 0x7F: return BitConverter.ToInt64(Al(8)).ToString(CultureInfo.InvariantCulture);
-            case 0x38: return BitConverter.ToInt32(Al(4)).ToString(CultureInfo.InvariantCulture);
         }
         throw new TSqlHatasi(8016, "The incoming RPC protocol stream is incorrect: type 0x" + tip.ToString("X2") + " is not supported.");
     }
