@@ -47,7 +47,7 @@ namespace ZenvaBex
             {
                 var ust = new Label { Text = "İşaretlenen masraflar net kâra katılmaz", Font = new Font("Segoe UI Semibold", 11f), ForeColor = RenkYazi, Location = new Point(16, 12), Size = new Size(488, 22) };
                 var alt = new Label { Text = "Gider olmayan çıkışlar için (tedarikçi ödemesi, kredi taksiti…). Raporda yine görünürler, yalnızca net kârdan düşülmezler. Seçim bu bilgisayarda " + SirketKodu + " için saklanır; veritabanına yazılmaz.", ForeColor = RenkSoluk, Location = new Point(16, 38), Size = new Size(488, 50) };
-                var cl = new CheckedListBox { Location = new Point(16, 92), Size = new Size(488, 330), CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
+                var cl = new CheckedListBox { Location = new Point(16, 92), Size = new Size(488, 330), CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false, FormattingEnabled = true };
                 foreach (string k in kodlar)
                 {
                     string ad = MasrafAdi(k, "");

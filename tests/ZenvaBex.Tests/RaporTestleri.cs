@@ -334,6 +334,7 @@ namespace ZenvaBex.Tests
                 Arayuz.AcilincaYap(f => f.Text == "Net kâra katılmayan masraflar", f =>
                 {
                     var liste = f.Controls.OfType<CheckedListBox>().Single();
+                    Assert.Equal("Elektrik  (K02)  —  600.00 ₺", liste.GetItemText(liste.Items.Cast<System.Collections.Generic.KeyValuePair<string, string>>().Single(p => p.Key == "K02")));
                     for (int i = 0; i < liste.Items.Count; i++)
                         liste.SetItemChecked(i, ((System.Collections.Generic.KeyValuePair<string, string>)liste.Items[i]).Key == "K01");
                     f.DialogResult = DialogResult.OK;
