@@ -10,10 +10,9 @@ namespace ZenvaBex.Tests
 {
     public class BaslangicTestleri
     {
-        /// <summary>Programı mono ile ayrı süreçte, geçici bir ev klasörüyle başlatır.</summary>
-        internal static Process ProgramiBaslat(string ev, params string[] argumanlar)
+        /// <summary>Verilen exe'yi mono ile ayrı süreçte, geçici bir ev klasörüyle başlatır.</summary>
+        internal static Process ProgramiBaslat(string exe, string ev, params string[] argumanlar)
         {
-            string exe = typeof(BaglantiForm).Assembly.Location;
             var psi = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", Array.ConvertAll(argumanlar, a => "\"" + a + "\"")))
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             psi.EnvironmentVariables["HOME"] = ev;
@@ -23,15 +22,18 @@ namespace ZenvaBex.Tests
         }
 
         [Fact]
-        public void KaynagiSil_kurulu_dosyayla_ayni_olmayan_exeye_dokunmaz()
+        public void Tek_basina_kopyalanan_exe_acilir_ve_KaynagiSil_kurulu_dosyayla_ayni_olmayan_exeye_dokunmaz()
         {
             string ev = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zb-" + Guid.NewGuid().ToString("N"))).FullName;
             string baska = Path.Combine(ev, "baska.exe");
             File.WriteAllText(baska, "baska bir program");
-            string kayit = Path.Combine(Path.GetDirectoryName(typeof(BaglantiForm).Assembly.Location), "kurulum_kaydi.txt");
-            if (File.Exists(kayit)) File.Delete(kayit);
+            // Kurulum ve güncelleme yalnızca exe ile .config'i taşır: kütüphaneleri exe'nin içinde olmalı.
+            string exe = Path.Combine(Directory.CreateDirectory(Path.Combine(ev, "kurulu")).FullName, "MinemexRaporlar.exe");
+            File.Copy(typeof(BaglantiForm).Assembly.Location, exe);
+            File.Copy(typeof(BaglantiForm).Assembly.Location + ".config", exe + ".config");
+            string kayit = Path.Combine(Path.GetDirectoryName(exe), "kurulum_kaydi.txt");
 
-            using (Process p = ProgramiBaslat(ev, "--kaynagi-sil", baska, "999999"))
+            using (Process p = ProgramiBaslat(exe, ev, "--kaynagi-sil", baska, "999999"))
             {
                 try
                 {
