@@ -422,6 +422,8 @@ namespace ZenvaBex
                 return;
             }
 
+            // ProfilForm renames the profile in place, so the name is kept for the last-profile check.
+            string eskiAd = profil.Ad;
             // The edited profile is left out of the name list by reference, so its current name is
             // not among the others.
             using (var form = new ProfilForm(profil, _depo.Profiller.Where(x => !ReferenceEquals(x, profil)).Select(x => x.Ad)))
@@ -431,7 +433,7 @@ namespace ZenvaBex
                     return;
                 }
                 // Keeps the last-profile pointer on this profile when it is renamed.
-                if (_depo.SonProfil == profil.Ad)
+                if (_depo.SonProfil == eskiAd)
                 {
                     _depo.SonProfil = form.Profil.Ad;
                 }

@@ -179,6 +179,9 @@ namespace ZenvaBex
         /// </summary>
         private void Sayfa_MouseWheel(object sender, MouseEventArgs e)
         {
+            // The page's wheel message also reaches the panel (Windows forwards it to the parent,
+            // Mono sends it there first), so one notch is handled once, from the panel.
+            if (sender == sayfaGorunumu) return;
             bool sigdir = cmbYakinlik.SelectedIndex == 0;
             VScrollProperties dikey = pnlSayfa.VerticalScroll;
             // AutoScrollPosition.Y is negative while scrolled. The bottom is reached when the

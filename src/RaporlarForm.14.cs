@@ -199,7 +199,7 @@ namespace ZenvaBex
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Minemex", "Raporlar", "komisyon_oranlari.json");
 
         /// <summary>Tüm firmaların oranları (dosyanın tamamı).</summary>
-        private static Dictionary<string, Dictionary<string, decimal>> KomisyonDosyasiniOku()
+        private static Dictionary<string, Dictionary<string, decimal>> KomisyonDosyasiniOku(bool kaydetmekIcin = false)
         {
             var sonuc = new Dictionary<string, Dictionary<string, decimal>>(StringComparer.OrdinalIgnoreCase);
             try
@@ -219,7 +219,9 @@ namespace ZenvaBex
                         sonuc[f.Key] = od;
                     }
             }
-            catch { }
+            // A file that cannot be read counts as no rates for the report. Before a save the error
+            // is passed on, so the file is not rewritten without the other companies' rates.
+            catch (Exception) when (!kaydetmekIcin) { }
             return sonuc;
         }
 
@@ -233,7 +235,7 @@ namespace ZenvaBex
         private void KomisyonOranlariniKaydet(Dictionary<string, decimal> oranlar)
         {
             // The whole file is read and rewritten so that other companies' rates are kept.
-            var tum = KomisyonDosyasiniOku();
+            var tum = KomisyonDosyasiniOku(kaydetmekIcin: true);
             // An empty rate set removes the company key instead of storing an empty object.
             if (oranlar.Count == 0) tum.Remove(SirketKodu); else tum[SirketKodu] = oranlar;
             Directory.CreateDirectory(Path.GetDirectoryName(KomisyonDosyasi));

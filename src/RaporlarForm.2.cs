@@ -252,7 +252,7 @@ namespace ZenvaBex
                 RozetYaz("●  " + dbAdi + " · raporlar hızlandırılıyor…", false);
                 rozetDegisti = true;
             });
-            _indeksSonucu = sonuc;
+            if (_dbAdi == dbAdi) _indeksSonucu = sonuc;
             // The badge is restored only if the progress text was actually shown.
             if (rozetDegisti && !IsDisposed && _dbAdi == dbAdi) RozetYaz("●  " + dbAdi, false);
         }

@@ -304,7 +304,7 @@ namespace ZenvaBex
 
                 if (rapor == Rapor.Urun) _urunKarsi = karsi;
                 RaporSonucu sonuc;
-                using (var conn = new SqlConnection(_baglanti))
+                using (var conn = new SqlConnection(baglanti))
                 {
                     await conn.OpenAsync();
                     switch (rapor)
@@ -371,7 +371,8 @@ namespace ZenvaBex
                 // immediately. The early returns inside try also pass through here.
                 _calisiyor = false;
                 btnGetir.Text = "Raporu Getir";
-                btnGetir.Enabled = true;
+                // After a switch to another report, RaporSec has already set the button for it.
+                if (rapor == _rapor) btnGetir.Enabled = true;
                 // Not awaited; the new fetch runs on its own.
                 if (yenidenGetir) RaporuGetirAsync();
             }

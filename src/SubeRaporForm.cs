@@ -358,9 +358,10 @@ namespace ZenvaBex
                         bool fDurum, kapIdVar;
                         // The first column is -1 if any of the three tables is missing, 0 if there
                         // is no Adisyon in the range, 1 if FATHAR lacks F_DURUM, and 2 otherwise.
-                        // The second column is 1 only when both FATHAR and FATFIS have KAP_ID.
-                        using (var cmd = new SqlCommand(@"SELECT CASE WHEN OBJECT_ID('dbo.FATFIS') IS NULL OR OBJECT_ID('dbo.FATHAR') IS NULL OR OBJECT_ID('dbo.FATODEME') IS NULL THEN -1
-                                          WHEN NOT EXISTS (SELECT 1 FROM FATFIS WHERE FIS_TURU = 'Adisyon' AND IL_TARIH >= @bas AND IL_TARIH < DATEADD(dd, 1, @son)) THEN 0
+                        // The second column is 1 only when both FATHAR and FATFIS have KAP_ID. The
+                        // IF keeps the server from compiling the FATFIS query when a table is missing.
+                        using (var cmd = new SqlCommand(@"IF OBJECT_ID('dbo.FATFIS') IS NULL OR OBJECT_ID('dbo.FATHAR') IS NULL OR OBJECT_ID('dbo.FATODEME') IS NULL SELECT -1, 0
+                                     ELSE SELECT CASE WHEN NOT EXISTS (SELECT 1 FROM FATFIS WHERE FIS_TURU = 'Adisyon' AND IL_TARIH >= @bas AND IL_TARIH < DATEADD(dd, 1, @son)) THEN 0
                                           WHEN COL_LENGTH('dbo.FATHAR', 'F_DURUM') IS NULL THEN 1 ELSE 2 END,
                                      CASE WHEN COL_LENGTH('dbo.FATHAR', 'KAP_ID') IS NULL OR COL_LENGTH('dbo.FATFIS', 'KAP_ID') IS NULL THEN 0 ELSE 1 END", conn))
                         {
@@ -584,9 +585,12 @@ namespace ZenvaBex
             var t = new DataTable();
             Kolon(t, "Tarih", typeof(DateTime), RaporlarForm.Bicim.Tarih);
             Kolon(t, "Gün", typeof(string), RaporlarForm.Bicim.Metin);
+            // Columns are written through the column itself, since a repeated or fixed-looking
+            // branch name gets a numbered title from Kolon.
+            var kolonlar = new Dictionary<string, DataColumn>();
             foreach (string s in subeler)
-                Kolon(t, ad(s), typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
-            Kolon(t, "Toplam", typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
+                kolonlar[s] = Kolon(t, ad(s), typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
+            DataColumn toplamKolonu = Kolon(t, "Toplam", typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
             // Only days with turnover rows in some branch get a row; days with no rows at all are
             // absent.
             foreach (DateTime gun in _veri.Ciro.Select(c => c.Gun.Date).Distinct().OrderBy(g => g))
@@ -599,10 +603,10 @@ namespace ZenvaBex
                 foreach (string s in subeler)
                 {
                     decimal deger = _veri.Ciro.Where(x => x.Sube == s && x.Gun.Date == gun).Sum(x => x.Ciro);
-                    r[ad(s)] = deger;
+                    r[kolonlar[s]] = deger;
                     satir += deger;
                 }
-                r["Toplam"] = satir;
+                r[toplamKolonu] = satir;
                 t.Rows.Add(r);
             }
             return t;
@@ -618,8 +622,9 @@ namespace ZenvaBex
                 Kolon(t, "Miktar", typeof(double), RaporlarForm.Bicim.Miktar, toplam: true);
             Kolon(t, "Toplam", typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
             Kolon(t, "Pay", typeof(double), RaporlarForm.Bicim.Yuzde, toplam: true);
+            var kolonlar = new Dictionary<string, DataColumn>();
             foreach (string s in subeler)
-                Kolon(t, ad(s), typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
+                kolonlar[s] = Kolon(t, ad(s), typeof(decimal), RaporlarForm.Bicim.Para, toplam: true);
             decimal toplam = satirlar.Sum(x => x.Tutar);
             // Kalem adı: aynı anahtarın en çok tutarlı yazılışı.
             foreach (IGrouping<string, TutarSatiri> g in satirlar.GroupBy(x => x.Anahtar)
@@ -634,13 +639,13 @@ namespace ZenvaBex
                 // This is a fraction of the view's grand total, formatted by P1 like Ciro %.
                 r["Pay"] = toplam != 0 ? (double)(gToplam / toplam) : 0d;
                 foreach (string s in subeler)
-                    r[ad(s)] = g.Where(x => x.Sube == s).Sum(x => x.Tutar);
+                    r[kolonlar[s]] = g.Where(x => x.Sube == s).Sum(x => x.Tutar);
                 t.Rows.Add(r);
             }
             return t;
         }
 
-        private static void Kolon(DataTable t, string ad, Type tip, RaporlarForm.Bicim b, bool toplam = false)
+        private static DataColumn Kolon(DataTable t, string ad, Type tip, RaporlarForm.Bicim b, bool toplam = false)
         {
             string baslik = ad;
             // Aynı başlık ikinci kez gelirse sonuna sıra numarası eklenir.
@@ -650,6 +655,7 @@ namespace ZenvaBex
             c.ExtendedProperties["bicim"] = b;
             if (toplam)
                 c.ExtendedProperties["toplam"] = true;
+            return c;
         }
 
         private void TabloGorunumu()

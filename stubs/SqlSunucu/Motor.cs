@@ -95,6 +95,28 @@ internal sealed class Motor
             Yurut("CREATE SCHEMA " + Tirnak(ad) + ".dbo");
             return null;
         }
+        if (ilk.Kelime("IF"))
+        {
+            // IF <koşul> SELECT … [ELSE SELECT …]: koşul ayrı sorulur, yalnız seçilen dal çalışır;
+            // SQL Server da çalışmayan dalın tablolarını aramaz.
+            int d = 0, vaka = 0, dal = -1, degilse = -1;
+            for (int i = 1; i < t.Count && degilse < 0; i++)
+            {
+                if (t[i].Is("(")) d++;
+                else if (t[i].Is(")")) d--;
+                else if (d > 0) continue;
+                else if (t[i].Kelime("CASE")) vaka++;
+                else if (t[i].Kelime("END")) vaka--;
+                else if (vaka == 0 && dal < 0 && t[i].Kelime("SELECT")) dal = i;
+                else if (vaka == 0 && dal > 0 && t[i].Kelime("ELSE")) degilse = i;
+            }
+            var kosul = Cevirmen.Ayir("SELECT CASE WHEN");
+            kosul.AddRange(t.GetRange(1, dal - 1));
+            kosul.AddRange(Cevirmen.Ayir("THEN 1 ELSE 0 END"));
+            if (Convert.ToInt32(Deyim(o, kosul, parametreler).Satirlar[0][0]) == 1)
+                return Deyim(o, t.GetRange(dal, (degilse < 0 ? t.Count : degilse) - dal), parametreler);
+            return degilse < 0 ? null : Deyim(o, t.GetRange(degilse + 1, t.Count - degilse - 1), parametreler);
+        }
         Kullan(o.Veritabani);
         var baglam = new Baglam(this, o.Veritabani, parametreler);
 

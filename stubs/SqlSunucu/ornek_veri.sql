@@ -1,6 +1,7 @@
 -- Stand-in for SQL Server: sample company databases of the point-of-sale system, loaded by
 -- stubs/SqlSunucu at start. Plain T-SQL; one statement ends with ';'. Two companies: A01 with two
--- branches (01 Merkez, 02 Sahil) and two years (2025, 2026), B02 with one branch and one year.
+-- branches (01 Merkez, 02 Sahil) and two years (2025, 2026), B02 with one branch and sales in one year
+-- (its 2025 database holds no sales tables).
 -- Sale lines, receipts and payments are hand-made so that every report's figures can be checked.
 
 CREATE DATABASE MIKOM_RSP_A01;
@@ -197,3 +198,9 @@ INSERT INTO FATHAR VALUES
 INSERT INTO FATODEME VALUES
  (1, 1, 'Adisyon', N'Nakit', N'Kasa', 45.00, NULL, '2026-03-02 09:45', '01', NULL, NULL, '2026-03-02', 0, 45, NULL, 0, NULL),
  (2, 2, 'Adisyon', N'Kredi Kartı', N'Banka', 75.00, NULL, '2026-03-03 10:30', '01', NULL, NULL, '2026-03-03', 0, 75, NULL, 0, NULL);
+
+
+-- ================= B02, 2025: satış tabloları yok =================
+CREATE DATABASE MIKOM_RSP_B02_CAFE_2025;
+USE MIKOM_RSP_B02_CAFE_2025;
+CREATE TABLE dbo.BSR (ID int, TARIH datetime, STATU int);

@@ -97,6 +97,15 @@ namespace ZenvaBex.Tests
             string cikti = bilgi.StandardOutput.ReadToEnd();
             bilgi.WaitForExit();
             Assert.Contains("Pages:           " + sayfa, cikti);
+
+            // Sayfaya gelen tekerlek iletisi (bir çentik aşağı) sayfaya sığdır kipinde bir sayfa ilerletir.
+            using (var onizleme = new BaskiOnizlemeForm(Icerik(150)))
+            {
+                onizleme.Show();
+                var sayfaGorunumu = Arayuz.Alan<Control>(onizleme, "sayfaGorunumu");
+                Arayuz.Cagir(sayfaGorunumu, "WndProc", Message.Create(sayfaGorunumu.Handle, 0x20A, new IntPtr(-120 << 16), IntPtr.Zero));
+                Assert.StartsWith("Sayfa 2 / ", Arayuz.Alan<Label>(onizleme, "lblSayfa").Text);
+            }
         }
 
         [Fact]

@@ -367,7 +367,7 @@ namespace ZenvaBex.Tests
         [Fact]
         public void Kar_zarar_ve_komisyon_oranlari()
         {
-            Arayuz.YeniKullaniciKlasoru();
+            string klasor = Arayuz.YeniKullaniciKlasoru();
             Properties.Settings.Default.MasrafHaric = null;
             using (var e = new RaporEkrani())
             {
@@ -387,6 +387,17 @@ namespace ZenvaBex.Tests
                 // 90 × %20 = 18 komisyon net kârdan düşer.
                 Assert.Equal("18.00 ₺", e.Kart("KOMİSYON"));
                 Assert.Equal("-1,266.35 ₺", e.Kart("NET KÂR"));
+
+                // Okunamayan oran dosyası kaydederken boş sayılmaz: öbür şirketlerin oranları silinmez.
+                string dosya = System.IO.Path.Combine(klasor, "Minemex", "Raporlar", "komisyon_oranlari.json");
+                const string bozuk = "{ \"B02\": { \"Nakit\": 2.5 }, \"A01\": { \"Yemeksepeti\": 20";
+                System.IO.File.WriteAllText(dosya, bozuk);
+                string mesaj = null;
+                Arayuz.AcilincaYap(f => f.Text == "Komisyon oranları" && f.Controls.OfType<DataGridView>().Any(), f => f.DialogResult = DialogResult.OK);
+                Arayuz.IletiKutusunuKapat(m => mesaj = m);
+                e.Alan<Button>("btnKomisyon").PerformClick();
+                Assert.StartsWith("Oranlar kaydedilemedi: ", mesaj);
+                Assert.Equal(bozuk, System.IO.File.ReadAllText(dosya));
             }
         }
     }

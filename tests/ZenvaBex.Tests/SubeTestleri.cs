@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -120,6 +121,30 @@ namespace ZenvaBex.Tests
                 Assert.Equal(90m, gun["A01 · Merkez"]); Assert.Equal(300m, gun["A01 · Sahil"]); Assert.Equal(75m, gun["B02"]); Assert.Equal(465m, gun["Toplam"]);
             }
             finally { form.Close(); }
+
+            // Aynı adlı iki şube: ikincisi numaralı kolona, kendi tutarıyla (ürünlerde de).
+            SubeAciklamasi("02", "Merkez");
+            SubeRaporForm ayniAdli = null;
+            try
+            {
+                ayniAdli = Getirilmis();
+                DataRow gun = Gorunum(ayniAdli, 1).Rows.Cast<DataRow>().Single(r => (DateTime)r["Tarih"] == new DateTime(2026, 3, 3));
+                Assert.Equal(90m, gun["A01 · Merkez"]); Assert.Equal(300m, gun["A01 · Merkez (2)"]);
+                Assert.Equal(300m, Satir(Gorunum(ayniAdli, 2), "Ürün", "Pizza")["A01 · Merkez (2)"]);
+            }
+            finally { ayniAdli?.Close(); SubeAciklamasi("02", "Sahil"); }
+        }
+
+        static void SubeAciklamasi(string kod, string aciklama)
+        {
+            using (var conn = new SqlConnection(SqlBaglanti.BaglantiCumlesi(Arayuz.Profil(), Arayuz.SqlAdresi, 15, "MIKOM_RSP_A01")))
+            using (var cmd = new SqlCommand("UPDATE AA_SUBELER SET ACIKLAMA = @aciklama WHERE KOD = @kod", conn))
+            {
+                cmd.Parameters.AddWithValue("@aciklama", aciklama);
+                cmd.Parameters.AddWithValue("@kod", kod);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         [Fact]
