@@ -214,7 +214,7 @@ namespace ZenvaBex
             if (kod == null || !_alislar.TryGetValue(kod, out a) || a.Tarih.Count == 0)
                 return new Fiyat { Kaynak = Kaynak.Yok, Yontem = _yontem };
             var fiyatlar = a.Fiyatlar(_kdvDahil); var tutarlar = a.Tutarlar(_kdvDahil);
-            bool ydonemdeYok = false;
+            bool donemdeYok = false;
             if (_yontem == Yontem.Donem)
             {
                 int bas = a.Tarih.FindIndex(t => t >= _donemBas);
@@ -235,7 +235,7 @@ namespace ZenvaBex
                 // With no purchase in the period, the price becomes the cumulative average or last
                 // price as of the period end, whatever day was asked for. It is flagged
                 // DonemdeYok.
-                ydonemdeYok = true; gun = _donemSon;
+                donemdeYok = true; gun = _donemSon;
             }
             int idx = a.Tarih.FindLastIndex(t => t <= gun);
             bool sonraki = idx < 0;
@@ -249,7 +249,7 @@ namespace ZenvaBex
             // 0 rows), the unit price at idx is used instead.
             decimal deger = _yontem == Yontem.Son || a.ToplamMiktar[idx] <= 0 ? fiyatlar[idx] : tutarlar[idx] / a.ToplamMiktar[idx];
             return new Fiyat { Deger = deger, Kaynak = Kaynak.Alis, Yontem = _yontem, Tarih = a.Tarih[idx],
-                AlisSayisi = idx + 1, Sonraki = sonraki, DonemdeYok = ydonemdeYok };
+                AlisSayisi = idx + 1, Sonraki = sonraki, DonemdeYok = donemdeYok };
         }
 
         public Fiyat StokFiyati(string kod, DateTime gun)

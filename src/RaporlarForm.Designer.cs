@@ -102,7 +102,7 @@ namespace ZenvaBex
             this.lblAciklama.BackColor = Color.White;
             this.lblAciklama.Font = new Font("Segoe UI", 9F);
             this.lblAciklama.ForeColor = Color.FromArgb(108, 117, 125);
-            this.lblAciklama.Location = new System.Drawing.Point(20, PayCubukGenisligi);
+            this.lblAciklama.Location = new System.Drawing.Point(20, 48);
             this.lblAciklama.Name = "lblAciklama";
             this.lblAciklama.Size = new System.Drawing.Size(440, 15);
             this.lblAciklama.TabIndex = 1;

@@ -175,7 +175,7 @@ public partial class RaporlarForm : Form {
             _maliyetHam.Urunler = urunler.Values.OrderByDescending(u => u.Net).ThenByDescending(u => u.Miktar).ToList();
         }
 
-        private bool UretimGorunumu { get { return cmbGorunum.SelectedIndex == 3 || cmbGorunum.SelectedIndex == 4; } }
+        private bool UretimGorunumu { get { return cmbGorunum.SelectedIndex == GorunumYariMamul || cmbGorunum.SelectedIndex == GorunumMamul; } }
 
         /// <summary>Seçili görünüm: 0 ürün, 1 kategori, 2 birim maliyet, 3 ve 4 yarı mamul.</summary>
         private RaporSonucu MaliyetGorunumu() {
@@ -186,8 +186,8 @@ public partial class RaporlarForm : Form {
             switch (cmbGorunum.SelectedIndex) {
                 case 1: return MaliyetKategorileri();
                 case 2: return BirimMaliyetler();
-                case 3: return YariMamuller(false);
-                case 4: return YariMamuller(true);
+                case GorunumYariMamul: return YariMamuller(false);
+                case GorunumMamul: return YariMamuller(true);
                 default: return MaliyetUrunleri();
             }
         }

@@ -67,7 +67,7 @@ namespace ZenvaBex
             decimal brutKar = satisNet - kalemToplam;
 
             var oranlar = KomisyonOranlari();
-            var komisyonSatirlari = new List<(string Ad, decimal Tutar, decimal Oran, decimal Tutar2)>();
+            var komisyonSatirlari = new List<(string Ad, decimal Tutar, decimal Oran, decimal KomisyonTutari)>();
             foreach (DataRow o in ham.Odemeler.Rows)
             {
                 // Only bill payments carry commission.
@@ -79,7 +79,7 @@ namespace ZenvaBex
                 // Rates are stored as percentages. Example: 1000 × 2.5 / 100 = 25.00.
                 komisyonSatirlari.Add((ad, tutar, oran, Math.Round(tutar * oran / 100m, 2)));
             }
-            decimal komisyonTutari = komisyonSatirlari.Sum(x => x.Tutar2);
+            decimal komisyonTutari = komisyonSatirlari.Sum(x => x.KomisyonTutari);
             string g = kdvli ? "TutarKdvli" : "Tutar";
             var haric = MasrafHaricKodlari();
             // Expense rows are grouped by trimmed code, case-insensitively, and the name comes
@@ -132,10 +132,10 @@ namespace ZenvaBex
                 Satir(bolum, "Oran girilmemiş", null, null, null, null, null, "Sağ üstteki \"Komisyon oranları…\" ile ödeme türlerine oran girin (ör. YEMEKSEPETİ %39, KREDİ KARTI %2,5).", false, true);
             else
             {
-                foreach (var x in komisyonSatirlari.OrderByDescending(x => x.Tutar2))
+                foreach (var x in komisyonSatirlari.OrderByDescending(x => x.KomisyonTutari))
                 {
                     // The Oran column holds a fraction, so the percentage is divided by 100.
-                    Satir(bolum, x.Ad, x.Tutar, null, null, x.Tutar2, (double)(x.Oran / 100m), "Ödeme " + Para(x.Tutar) + " × %" + x.Oran.ToString("0.##"));
+                    Satir(bolum, x.Ad, x.Tutar, null, null, x.KomisyonTutari, (double)(x.Oran / 100m), "Ödeme " + Para(x.Tutar) + " × %" + x.Oran.ToString("0.##"));
                     bolum = "";
                 }
                 Satir(bolum, "Toplam", komisyonSatirlari.Sum(x => x.Tutar), null, null, komisyonTutari, Oran(komisyonTutari, satisNet), "Oran: satışa göre", true);
@@ -178,7 +178,7 @@ namespace ZenvaBex
             sonuc.Ozet.Add(new OzetKarti("MALİYET", Para(Math.Round(kalemToplam, 2)), "Reçete maliyeti, " + SeciliFiyatAdi.ToLower(kult), null) { Ek = Oran(kalemToplam, satisNet).GetValueOrDefault().ToString("P1") });
             sonuc.Ozet.Add(new OzetKarti("BRÜT KÂR", Para(Math.Round(brutKar, 2)), null, null) { Ek = Oran(brutKar, satisNet).GetValueOrDefault().ToString("P1") });
             sonuc.Ozet.Add(new OzetKarti("KOMİSYON", Para(komisyonTutari),
-                komisyonSatirlari.Count == 0 ? "Komisyon oranı girilmemiş" : string.Join("\n", komisyonSatirlari.Select(x => x.Ad + ": " + Para(x.Tutar2))), null));
+                komisyonSatirlari.Count == 0 ? "Komisyon oranı girilmemiş" : string.Join("\n", komisyonSatirlari.Select(x => x.Ad + ": " + Para(x.KomisyonTutari))), null));
             sonuc.Ozet.Add(new OzetKarti("MASRAF", Para(masrafTutari), haricTutari != 0 ? "Net kâra katılmayan: " + Para(haricTutari) : null, null));
             sonuc.Ozet.Add(new OzetKarti("NET KÂR", Para(Math.Round(netKar, 2)),
                 "Satış − maliyet − ikram/zayi maliyeti − komisyon − masraf" + (receteMaliyetsiz != 0 ? "\nReçetesiz ürünlerin satışı maliyetsiz sayıldı: gerçek kâr daha düşük." : ""),

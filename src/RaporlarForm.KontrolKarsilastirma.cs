@@ -136,7 +136,7 @@ namespace ZenvaBex
             {
                 MaliyetHesabi hesap = await MaliyetHesabi.YukleAsync(conn);
                 Func<KeyValuePair<string, int>, bool> alisSuzgeci = k => !hesap.AlisiVar(k.Key);
-                Func<string, string> ustYolu = ust => AgacYolu(hesap, AgacYoluAsinCiro(hesap), ust);
+                Func<string, string> ustYolu = ust => AgacYolu(hesap, AgacYollari(hesap), ust);
                 Func<string, string> kodEtiketi = kod => hesap.ReceteBaslikOzeti(ustYolu, kod);
                 // With no recipe products at all, the check is marked as not run. Otherwise every
                 // sold product would be reported.

@@ -48,13 +48,13 @@ namespace ZenvaBex
                     // recipe cost but no sales amount. Gun must hold a DateTime, because a null
                     // value throws on the cast above.
                     decimal mal = ham.Hesap != null ? (decimal)Sayi(s["Miktar"]) * ham.Hesap.UrunMaliyeti(kod, gun).Maliyet : 0;
-                    maliyetGun[gun] = (maliyetGun.TryGetValue(gun, out var ncur) ? ncur : 0) + mal;
+                    maliyetGun[gun] = (maliyetGun.TryGetValue(gun, out var gunMaliyeti) ? gunMaliyeti : 0) + mal;
                     maliyet += mal;
 
                     // Only rows with status "S" count toward sales.
                     if (Convert.ToString(s["Durum"]) != "S") continue;
                     decimal tutar = Ondalik(s[SeciliKdvDahil ? "Brut" : "Net"]);
-                    satisGun[gun] = (satisGun.TryGetValue(gun, out var cur) ? cur : 0) + tutar;
+                    satisGun[gun] = (satisGun.TryGetValue(gun, out var gunSatisi) ? gunSatisi : 0) + tutar;
                     satis += tutar;
                     // Recetesi olmayan urunun satisi maliyetsiz sayilir.
                     if (ham.Hesap == null || !ham.Hesap.UrunReceteliMi(kod)) recetesizSatis += tutar;

@@ -27,7 +27,7 @@ namespace ZenvaBex
                 int adet = Convert.ToInt32(r["Sipariş"]);
                 // A customer included only for a balance has no orders, so the basket is 0 instead
                 // of a division by zero.
-                r[sepet] = adet > 0 ? Math.Round(Ondalik(r["Tutar"]) / adet, 2) : (decimal)0;
+                r[sepet] = adet > 0 ? Math.Round(Ondalik(r["Tutar"]) / adet, 2) : 0m;
                 if (t.Columns.Contains("Bakiye")) r["Bakiye"] = Math.Round(Sayi(r["Bakiye"]), 2);
             }
             Bicimle(t, "Sipariş", Bicim.Tamsayi, true);
@@ -129,7 +129,7 @@ namespace ZenvaBex
                         toplamAdisyon > 0 ? (double)adisyon / toplamAdisyon : 0,
                         gunSayisi > 0 ? Math.Round((double)adisyon / gunSayisi, 1) : 0,
                         ciro, toplamCiro != 0 ? (double)(ciro / toplamCiro) : 0,
-                        adisyon > 0 ? Math.Round(ciro / adisyon, 2) : (decimal)0);
+                        adisyon > 0 ? Math.Round(ciro / adisyon, 2) : 0m);
                     // maks is the top of the heat scale, taken from the marked columns only. The
                     // Ortalama column never raises it.
                     maks = Math.Max(maks, adisyon);
@@ -159,7 +159,7 @@ namespace ZenvaBex
                         {
                             // The weekday cell is the total for that hour divided by the number of
                             // those weekdays. Three Mondays with 900 at 12:00 give 300.
-                            decimal v = n > 0 ? Math.Round(o.Sum(s => s.Ciro) / n, 2) : (decimal)0;
+                            decimal v = n > 0 ? Math.Round(o.Sum(s => s.Ciro) / n, 2) : 0m;
                             satir[GunKisa[gi]] = v; maks = Math.Max(maks, (double)v);
                         }
                         else
@@ -168,9 +168,9 @@ namespace ZenvaBex
                             satir[GunKisa[gi]] = v; maks = Math.Max(maks, v);
                         }
                     }
-                    var o2 = satirlar.Where(s => s.Saat == h).ToList();
-                    if (ciroModu) satir["Ortalama"] = gunSayisi > 0 ? Math.Round(o2.Sum(s => s.Ciro) / gunSayisi, 2) : (decimal)0;
-                    else satir["Ortalama"] = gunSayisi > 0 ? Math.Round((double)o2.Sum(s => s.Adisyon) / gunSayisi, 1) : 0;
+                    var saatSatirlari = satirlar.Where(s => s.Saat == h).ToList();
+                    if (ciroModu) satir["Ortalama"] = gunSayisi > 0 ? Math.Round(saatSatirlari.Sum(s => s.Ciro) / gunSayisi, 2) : 0m;
+                    else satir["Ortalama"] = gunSayisi > 0 ? Math.Round((double)saatSatirlari.Sum(s => s.Adisyon) / gunSayisi, 1) : 0;
                     tablo.Rows.Add(satir);
                 }
                 foreach (string g in GunKisa)

@@ -161,8 +161,8 @@ namespace ZenvaBex
         private static string Fark(decimal simdi, decimal onceki)
         {
             if (onceki == 0) return null;
-            var de = (simdi - onceki) / onceki * 100;
-            return (de >= 0 ? "▲ %" : "▼ %") + Math.Abs(de).ToString("0.0");
+            var yuzde = (simdi - onceki) / onceki * 100;
+            return (yuzde >= 0 ? "▲ %" : "▼ %") + Math.Abs(yuzde).ToString("0.0");
         }
 
         private async Task<RaporSonucu> CiroRaporuAsync(SqlConnection conn, DateTime bas, DateTime son)

@@ -85,8 +85,8 @@ namespace ZenvaBex
             // The period must be set before the price choice and lookups that read it.
             m.DonemAyarla(bas, son);
             FiyatAyarla(m);
-            var değer = KolonEkle(tablo, "Birim Fiyat", typeof(decimal), tablo.Columns["Kalan"].Ordinal + 1, Bicim.Para);
-            var toplam = KolonEkle(tablo, "Değer", typeof(decimal), değer.Ordinal + 1, Bicim.Para, true);
+            var birimFiyat = KolonEkle(tablo, "Birim Fiyat", typeof(decimal), tablo.Columns["Kalan"].Ordinal + 1, Bicim.Para);
+            var deger = KolonEkle(tablo, "Değer", typeof(decimal), birimFiyat.Ordinal + 1, Bicim.Para, true);
             decimal stokDegeri = 0; int degerli = 0, fiyatsiz = 0;
             foreach (DataRow r in tablo.Rows)
             {
@@ -97,11 +97,11 @@ namespace ZenvaBex
                 if (f.Kaynak == MaliyetHesabi.Kaynak.Yok || f.Deger <= 0) { fiyatsiz++; continue; }
                 // Rounding each row before summing keeps the card total equal to the sum of the
                 // shown values.
-                decimal dday = Math.Round((decimal)kal * f.Deger, 2);
+                decimal tutar = Math.Round((decimal)kal * f.Deger, 2);
                 // The shown unit price is rounded, but the value uses the unrounded price: 3 ×
                 // 1.004 = 3.012, which gives 3.01 while the price shows 1.00.
-                r[değer] = Math.Round(f.Deger, 2); r[toplam] = dday;
-                stokDegeri += dday; degerli++;
+                r[birimFiyat] = Math.Round(f.Deger, 2); r[deger] = tutar;
+                stokDegeri += tutar; degerli++;
             }
 
             Bicimle(tablo, "Devir", Bicim.Miktar); Bicimle(tablo, "Giriş", Bicim.Miktar);

@@ -67,7 +67,7 @@ namespace ZenvaBex
         internal static double? Oran(decimal a, decimal b) => b == 0m ? (double?)null : (double)(a / b);
         /// <summary>Yarı mamullerin ürün ağacındaki yolu ("Ürün › Yarı mamul"); aynı hesap için bir kez kurulur.</summary>
         private Tuple<MaliyetHesabi, Dictionary<string, string>> _agacYollari;
-        private Dictionary<string, string> AgacYoluAsinCiro(MaliyetHesabi hesap)
+        private Dictionary<string, string> AgacYollari(MaliyetHesabi hesap)
         {
             if (_agacYollari != null && ReferenceEquals(_agacYollari.Item1, hesap)) return _agacYollari.Item2;
             var yollar = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
