@@ -20,6 +20,16 @@ namespace ZenvaBex.Tests
         {
             if (!(SynchronizationContext.Current is WindowsFormsSynchronizationContext))
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // Mono'nun WindowsFormsSynchronizationContext'i her Post'u ilk kullanıldığı iş parçacığında yaratılmış tek
+            // bir denetime gönderir. xunit testleri farklı iş parçacıklarında koşturabildiğinden o denetim, testin
+            // iş parçacığında değilse burada yenilenir; yoksa await'ten sonrası hiç çalışmaz.
+            FieldInfo alan = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+            if (alan?.GetValue(null) is Control eski && eski.InvokeRequired)
+            {
+                var yeni = new Control();
+                yeni.CreateControl();
+                alan.SetValue(null, yeni);
+            }
         }
 
         internal static void Bekle(Func<bool> kosul, int ms = 30000)
